@@ -22,5 +22,6 @@ public class ButtonSound : MonoBehaviour, IPointerDownHandler
 
 	public void OnPointerDown(PointerEventData eventData)
 	{
+		source.Play ();
     }
 }

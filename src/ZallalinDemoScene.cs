@@ -1,6 +1,6 @@
 using UnityEngine;
-using VascoGames.Rateme;
-using VascoGames.MoreGames;
+using ZenmerexGames.Rateme;
+using ZenmerexGames.MoreGames;
 using UnityEngine.UI;
 
 /// <summary>

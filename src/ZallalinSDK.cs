@@ -12,7 +12,8 @@ public class ZallalinSDK : MonoBehaviour {
 	public enum InterstitialAdsType
 	{
 		InterstitialHouseAd,
-		InterstitialHeyzapAds
+		InterstitialHeyzapAds,
+		InterstitialUnityAds
 	}
 
 	public bool showHouseAdWhileNoInterstitialAds =false;
@@ -251,6 +252,10 @@ public class ZallalinSDK : MonoBehaviour {
 
 	void InitBill()
 	{
+		InitCanRestoreFlag ();
+		Unibiller.onPurchaseCompleteEvent += (item) => OnBuy ();
+		Unibiller.onTransactionsRestored += onTransactionsRestoredEvent;
+		Unibiller.Initialise ();
 	}
 
 
