@@ -185,12 +185,14 @@ public class AdTests
 		Play.Start ();
 		PromotSystemManagers.Instance ().promotBanner = null;
 		Engine.Frame ();
-		GameObject first = new GameObject (), second = new GameObject ();
+		GameObject first = new GameObject (), second = new GameObject (), third = new GameObject ();
 		ZallalinSDK.LockBanner (first);
 		ZallalinSDK.LockBanner (second);
+		ZallalinSDK.LockBanner (third);
 		ZallalinSDK.UnLockBanner (first);
 		Assert.False (HZBannerAd.isShowing);
 		GameObject.DestroyImmediate (second);
+		GameObject.DestroyImmediate (third);
 		HeyzapAdsManager.Instance ().ShowBannerAd ();
 		Assert.True (HZBannerAd.isShowing);
 		ZallalinSDK.LockBanner (first);

@@ -79,18 +79,17 @@ public class PurchaseTests
 		Assert.True (sdk.isAdmobBannerOpen && sdk.isHouseadOpen);
 		Assert.False (PurchaseRemoveAdButton.CheckAvailable (true, false, false));
 		Assert.True (PurchaseRemoveAdButton.CheckAvailable (false, true, true));
+		sdk.CloseAdMobeBannerAllTheTime ();
 		sdk.CloseHouseAdAllTheTime ();
-		sdk.OpenAdMobeInterstitialAllTheTime ();
 		Play.Reset ();
 		Play.Load ();
 		sdk = ZallalinSDK.Instance ();
-		Assert.True (sdk.isAdmobInterstitialOpen && sdk.isAdmobBannerOpen);
-		Assert.False (sdk.isHouseadOpen);
+		Assert.False (sdk.isAdmobInterstitialOpen || sdk.isAdmobBannerOpen || sdk.isHouseadOpen);
 		Assert.Null (GameObject.FindObjectOfType<PurchaseRemoveAdButton> ());
-		sdk.OpenHouseAdAllTheTime ();
-		sdk.CloseAdMobeBannerAllTheTime ();
-		Assert.False (PurchaseRemoveAdButton.CheckAvailable (false, true, false));
+		Assert.False (PurchaseRemoveAdButton.CheckAvailable (false, true, false) || PurchaseRemoveAdButton.CheckAvailable (false, false, true));
+		sdk.OpenAdMobeInterstitialAllTheTime ();
 		sdk.OpenAdMobeBannerAllTheTime ();
+		sdk.OpenHouseAdAllTheTime ();
 		Assert.True (PurchaseRemoveAdButton.CheckAvailable (true, true, true));
 	}
 }
