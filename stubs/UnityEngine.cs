@@ -34,10 +34,10 @@ namespace UnityEngine
 
 		/// <summary>
 		/// A clean start, as when Unity enters play mode: every object, timer and coroutine is dropped, the clock starts
-		/// at zero and the static fields of the stand-ins and of the given script assemblies start over. Saved PlayerPrefs
-		/// stay, as they do between two runs of a game.
+		/// at zero and the static fields of the stand-ins and of the given script assemblies start over. The saved
+		/// PlayerPrefs go too, unless kept as between two runs of a game.
 		/// </summary>
-		public static unsafe void Reset (params Assembly[] scripts)
+		public static unsafe void Reset (bool keepSavedPrefs, params Assembly[] scripts)
 		{
 			foreach (Type type in scripts.Append (typeof (Engine).Assembly).SelectMany (a => a.GetTypes ()).Where (t => !t.ContainsGenericParameters))
 			{
@@ -53,6 +53,10 @@ namespace UnityEngine
 					// Reflection won't run a type initializer twice, so its code is called directly.
 					((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer ()) ();
 				}
+			}
+			if (!keepSavedPrefs)
+			{
+				PlayerPrefs.DeleteAll ();
 			}
 		}
 

@@ -10,7 +10,7 @@ public class AdTests
 	[Fact]
 	public void SdkStartsFromInstanceSurvivesLevelLoadsAndClosesAdsHalfASecondAfterStartWhenSomethingWasBought ()
 	{
-		Play.Clean ();
+		Play.Reset ();
 		Unibiller.Initialise ();
 		Unibiller.RecordPaidPurchase ("remove_ads");
 		PlayerPrefs.SetInt ("CanRestorePurchaseItem", 1);

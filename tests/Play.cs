@@ -19,19 +19,13 @@ static class Play
 		Environment.SetEnvironmentVariable ("http_proxy", "http://127.0.0.1:" + HouseAdServer.Start (0));
 	}
 
-	/// <summary>A new run of the game: saved PlayerPrefs stay.</summary>
-	public static void Reset ()
+	/// <summary>A clean start, or a new run of the game that keeps the saved PlayerPrefs.</summary>
+	public static void Reset (bool keepSavedPrefs = false)
 	{
-		Engine.Reset (typeof (ZallalinSDK).Assembly);
+		Engine.Reset (keepSavedPrefs, typeof (ZallalinSDK).Assembly);
 		HouseAdServer.adReply = null;
 		log.Clear ();
 		Application.logMessageReceived += (message, stackTrace, type) => log.Add (message);
-	}
-
-	public static void Clean ()
-	{
-		Reset ();
-		PlayerPrefs.DeleteAll ();
 	}
 
 	public static void Load (string level = "cover")
@@ -43,7 +37,7 @@ static class Play
 
 	public static void Start ()
 	{
-		Clean ();
+		Reset ();
 		Load ();
 	}
 

@@ -46,6 +46,9 @@ public class PurchaseTests
 		Assert.True (sdk.CheckRestoreItem ("remove_ads", id => restored = id));
 		Assert.Equal ("remove_ads", restored);
 		Assert.False (sdk.CheckRestoreItem ("unknown"));
+		Unibiller.GetPurchasableItemById ("remove_ads").PurchaseType = PurchaseType.Consumable;
+		Assert.False (sdk.CheckRestoreItem ("remove_ads"));
+		Unibiller.GetPurchasableItemById ("remove_ads").PurchaseType = PurchaseType.NonConsumable;
 		sdk.BillItem (Play.Get<PurchaseRemoveAdButton> ("RemoveAds"), "remove_ads");
 		Assert.Equal (0, Play.Count ("Unibill stand-in: the purchase"));
 		Assert.False (sdk.isHouseadOpen);
@@ -81,7 +84,7 @@ public class PurchaseTests
 		Assert.True (PurchaseRemoveAdButton.CheckAvailable (false, true, true));
 		sdk.CloseAdMobeBannerAllTheTime ();
 		sdk.CloseHouseAdAllTheTime ();
-		Play.Reset ();
+		Play.Reset (true);
 		Play.Load ();
 		sdk = ZallalinSDK.Instance ();
 		Assert.False (sdk.isAdmobInterstitialOpen || sdk.isAdmobBannerOpen || sdk.isHouseadOpen);

@@ -62,7 +62,7 @@ public class SceneTests
 	[Fact]
 	public void ButtonSoundFollowsTheSavedSoundSettingAndPlaysOnPointerDown ()
 	{
-		Play.Clean ();
+		Play.Reset ();
 		PlayerPrefs.SetInt ("SoundOn", 0);
 		Play.Load ();
 		Play.Get<ButtonSound> ("Twitter").OnPointerDown (new PointerEventData ());
@@ -173,7 +173,7 @@ public class SceneTests
 	[Fact]
 	public void HostRunsTypedCommandsUntilQuitAndShowsTheScene ()
 	{
-		Play.Clean ();
+		Play.Reset ();
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter ();
 		Console.SetIn (new StringReader ("AdPanel ShowAds\nWatchVideo OnClickWatchVideo\nlook\nDemo QuitGame\nlook\n"));
