@@ -156,19 +156,11 @@ public static class Program
 		GameObject removeAdsTip = hidden ("RemoveAdsTip", "Ads removed. Thank you!");
 		removeAds.removeAdItemTipAction.AddListener (() => removeAdsTip.SetActive (true));
 		make ("Restore").AddComponent<RestorePurchaseButton> ().hideButtonOnAndroid = false;
-		foreach (string button in new[] { "Rateme", "Twitter" })
-		{
-			GameObject item = make (button);
-			if (button == "Rateme")
-			{
-				item.AddComponent<RatemeButton> ();
-			}
-			else
-			{
-				item.AddComponent<TwitterButton> ();
-			}
-			item.AddComponent<ButtonSound> ().click = click;
-		}
+		GameObject ratemeButton = make ("Rateme"), twitterButton = make ("Twitter");
+		ratemeButton.AddComponent<RatemeButton> ();
+		ratemeButton.AddComponent<ButtonSound> ().click = click;
+		twitterButton.AddComponent<TwitterButton> ();
+		twitterButton.AddComponent<ButtonSound> ().click = click;
 		ZallalinAdMobBanner banner = make ("Banner").AddComponent<ZallalinAdMobBanner> ();
 		banner.bannerPosition = ZallalinAdMobBanner.BannerPosition.bottom;
 		banner.promotBannerOption = ZallalinAdMobBanner.PromotBannerOption.ForcePromotBanner;
