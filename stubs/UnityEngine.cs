@@ -99,13 +99,9 @@ namespace UnityEngine
 			}
 			foreach (var routine in routines.ToList ())
 			{
-				if (routine.owner == null || !routine.owner.gameObject.activeSelf)
+				if (routine.owner == null || !routine.owner.gameObject.activeSelf || !Step (routine.routine))
 				{
 					routines.Remove (routine);
-				}
-				else
-				{
-					Step (routine.owner, routine.routine);
 				}
 			}
 			Input.tapped = false;
@@ -167,8 +163,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs a coroutine to its next yield; one that yields a WWW goes on once the download is done.</summary>
-		internal static void Step (MonoBehaviour owner, IEnumerator routine)
+		/// <summary>
+		/// Runs a coroutine to its next yield, false when it has ended; one that yields a WWW goes on once the download
+		/// is done.
+		/// </summary>
+		internal static bool Step (IEnumerator routine)
 		{
 			try
 			{
@@ -176,21 +175,12 @@ namespace UnityEngine
 				{
 					((WWW)routine.Current).Wait ();
 				}
-				bool more = routine.MoveNext ();
-				bool listed = routines.Contains ((owner, routine));
-				if (more && !listed)
-				{
-					routines.Add ((owner, routine));
-				}
-				else if (!more && listed)
-				{
-					routines.Remove ((owner, routine));
-				}
+				return routine.MoveNext ();
 			}
 			catch (Exception e)
 			{
-				routines.Remove ((owner, routine));
 				Debug.LogError (e);
+				return false;
 			}
 		}
 	}
@@ -420,7 +410,10 @@ namespace UnityEngine
 	{
 		public void StartCoroutine (IEnumerator routine)
 		{
-			Engine.Step (this, routine);
+			if (Engine.Step (routine))
+			{
+				Engine.routines.Add ((this, routine));
+			}
 		}
 
 		/// <summary>Calls the method by name after that many seconds of scaled time.</summary>
