@@ -24,8 +24,8 @@ public class HeyzapAdsTestDemo : ZallalinComponent
 		{
 			manager = HeyzapAdsManager.Instance ();
 		}
-		// Subscribed in Start but removed in OnDisable, so disabling and re-enabling leaves the
-		// listeners detached.
+		// Subscribed in Start and removed in OnDestroy, so the listeners stay through disabling and
+		// re-enabling.
 		manager.interstitialEvent += InterstitialAdsResultListener;
 		manager.incentivizedEvent += RewardAdsResultListener;
 		manager.bannerAdEvent += BannerAdsResultListener;
@@ -40,7 +40,7 @@ public class HeyzapAdsTestDemo : ZallalinComponent
 		}
 	}
 
-	public void OnDisable()
+	public void OnDestroy()
 	{
 		if (manager != null)
 		{

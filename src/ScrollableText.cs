@@ -128,9 +128,9 @@ public class ScrollableText : MonoBehaviour
 				// TrimEnd also strips a trailing carriage return left by CRLF splitting.
 				string remailing = splitString[i].TrimEnd();
 				bool isContine = false;
-				// With widthCharLimit 0 or below this loop never ends, because Substring(0) leaves
-				// the string unchanged.
-				while(remailing.Length > widthCharLimit)
+				// A widthCharLimit of 0 or below (before the first Update, or in a rect narrower than
+				// one character) leaves the line unwrapped.
+				while(widthCharLimit > 0 && remailing.Length > widthCharLimit)
 				{
 					nowMessage.Add (GetStringLine (remailing.Substring (0,widthCharLimit) , isContine));
 					// Continuation lines get a four-space indent, which can push them past the

@@ -156,10 +156,17 @@ public class houseadnew: ZallalinComponent
 
 	public override void FreashData ()
 	{
-		// SetActive(false) leaves the frame graphics enabled, so they are switched off explicitly.
-		gameObject.SetActive (ZallalinSDK.Instance ().isHouseadOpen);
+		// Shown under the same switches as in Awake. Deactivation stopped the load, so turning the
+		// object back on starts it again. SetActive(false) leaves the frame graphics enabled, so they
+		// are switched off explicitly.
+		bool show = ZallalinSDK.Instance ().isHouseadOpen && !PromotSystem.PromotSystemManagers.Instance ().enablePromot;
+		bool reload = show && !gameObject.activeSelf;
+		gameObject.SetActive (show);
+		if (reload) {
+			StartCoroutine(loadbanner());
+		}
 
-		if (!ZallalinSDK.Instance ().isHouseadOpen) {
+		if (!show) {
 			ToggleFrame(false);			
 		}
 	}

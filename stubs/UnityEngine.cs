@@ -268,6 +268,7 @@ namespace UnityEngine
 			if (gameObject != null)
 			{
 				gameObject.SetActive (false);
+				gameObject.components.OfType<MonoBehaviour> ().Where (b => b.awake).ToList ().ForEach (b => Engine.Send (b, "OnDestroy"));
 				gameObject.components.ForEach (c => c.destroyed = true);
 				Engine.objects.Remove (gameObject);
 			}

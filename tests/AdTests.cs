@@ -224,7 +224,7 @@ public class AdTests
 	}
 
 	[Fact]
-	public void HouseAdHidesOnBadAnswersAndWhenSwitchedOffOrPromotingAndShowsByCountAndChance ()
+	public void HouseAdHidesOnBadAnswersAndWhenSwitchedOffOrPromotingShowsByCountAndChanceAndLoadsWhenSwitchedBackOn ()
 	{
 		Play.Start ();
 		HouseAdServer.adReply = "no ad";
@@ -247,5 +247,12 @@ public class AdTests
 		ZallalinSDK.Instance ().CloseHouseAdAllTheTime ();
 		NewHouseAd ();
 		Assert.Equal (shown, GameObject.FindObjectsOfType<houseadnew> ().Length);
+		houseadnew late = Object.Instantiate (template);
+		late.gameObject.SetActive (true);
+		Engine.RunFrames (0.1f);
+		ZallalinSDK.Instance ().OpenHouseAdAllTheTime ();
+		late.FreashData ();
+		Engine.RunFrames (0.1f);
+		Assert.NotNull (late.GetComponent<Image> ().sprite);
 	}
 }

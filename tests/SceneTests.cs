@@ -97,6 +97,10 @@ public class SceneTests
 		Assert.Equal (150, console.textCompoment.rectTransform.rect.height);
 		console.Append (string.Join ("\n", Enumerable.Repeat ("line", 8)));
 		Assert.Equal (12 * 15, console.textCompoment.rectTransform.rect.height);
+		console.textCompoment.rectTransform.SetSizeWithCurrentAnchors (RectTransform.Axis.Horizontal, 10);
+		Engine.Frame ();
+		Assert.True (System.Threading.Tasks.Task.Run (() => console.Append (a)).Wait (5000));
+		Assert.Equal ("<color=#FFFFFFFF>" + a + "</color>", console.nowMessage.Single ());
 	}
 
 	[Fact]
