@@ -14,7 +14,7 @@ public class PurchaseRemoveAdButton : ZallalinComponent {
 
 	public UnityEngine.Events.UnityEvent RemoveADAdditionAction = new UnityEngine.Events.UnityEvent ();
 	public UnityEngine.Events.UnityEvent removeAdItemTipAction = new UnityEngine.Events.UnityEvent ();
-	bool showedItemTipAniamton = true;
+	bool canShowItemTipAnimation = true;
 
 	void Start () {
 		CheckButtonState ();
@@ -25,9 +25,9 @@ public class PurchaseRemoveAdButton : ZallalinComponent {
 	{
 		// Deactivating the object stops Update and coroutines, so only FreashData from the SDK can
 		// bring it back.
-		bool avable = CheckAvailable ();
-		Debug.Log (gameObject.name + " -> CheckButtonState: " + avable);
-		this.gameObject.SetActive (avable);
+		bool available = CheckAvailable ();
+		Debug.Log (gameObject.name + " -> CheckButtonState: " + available);
+		this.gameObject.SetActive (available);
 
 	}
 
@@ -62,7 +62,7 @@ public class PurchaseRemoveAdButton : ZallalinComponent {
 	public void ShowItemAniamtor()
 	{
 		// The tip plays at most once per instance; the flag clears when it fires.
-		if (!showedItemTipAniamton) {
+		if (!canShowItemTipAnimation) {
 			return;
 		}
 
@@ -82,7 +82,7 @@ public class PurchaseRemoveAdButton : ZallalinComponent {
 
 	void ShowItemAniamtorWithoutDelay()
 	{
-		showedItemTipAniamton = false;
+		canShowItemTipAnimation = false;
 		if (removeAdItemTipAction != null) {
 			removeAdItemTipAction.Invoke ();
 		}
@@ -114,18 +114,18 @@ public class PurchaseRemoveAdButton : ZallalinComponent {
 	/// </summary>
 	public static bool CheckAvailable(bool removeInterstitailAd,bool removeBannerAd,bool removeHouseAd)
 	{
-		bool avable = true;
-		if (avable && removeInterstitailAd  && !ZallalinSDK.Instance ().isAdmobInterstitialOpen) {
-			avable = false;
+		bool available = true;
+		if (available && removeInterstitailAd  && !ZallalinSDK.Instance ().isAdmobInterstitialOpen) {
+			available = false;
 		}
-		if (avable && removeBannerAd && !ZallalinSDK.Instance ().isAdmobBannerOpen) {
-			avable = false;
+		if (available && removeBannerAd && !ZallalinSDK.Instance ().isAdmobBannerOpen) {
+			available = false;
 		}
-		if (avable && removeHouseAd  && !ZallalinSDK.Instance ().isHouseadOpen) {
-			avable = false;
+		if (available && removeHouseAd  && !ZallalinSDK.Instance ().isHouseadOpen) {
+			available = false;
 		}
 
-		return avable;
+		return available;
 	}
 
 	/// <summary>

@@ -126,21 +126,21 @@ public class ScrollableText : MonoBehaviour
 			for (int i = 0; i < splitString.Length; i ++) 
 			{
 				// TrimEnd also strips a trailing carriage return left by CRLF splitting.
-				string remailing = splitString[i].TrimEnd();
-				bool isContine = false;
+				string remaining = splitString[i].TrimEnd();
+				bool isContinue = false;
 				// A widthCharLimit of 0 or below (before the first Update, or in a rect narrower than
 				// one character) leaves the line unwrapped.
-				while(widthCharLimit > 0 && remailing.Length > widthCharLimit)
+				while(widthCharLimit > 0 && remaining.Length > widthCharLimit)
 				{
-					nowMessage.Add (GetStringLine (remailing.Substring (0,widthCharLimit) , isContine));
+					nowMessage.Add (GetStringLine (remaining.Substring (0,widthCharLimit) , isContinue));
 					// Continuation lines get a four-space indent, which can push them past the
 					// width limit.
-					isContine = true;
-					remailing = (remailing.Substring (widthCharLimit));
+					isContinue = true;
+					remaining = (remaining.Substring (widthCharLimit));
 				}
-				if (remailing.Length > 0) 
+				if (remaining.Length > 0) 
 				{
-					nowMessage.Add (GetStringLine (remailing , isContine));
+					nowMessage.Add (GetStringLine (remaining , isContinue));
 				}
 			}
 			if (nowMessage.Count > 0)

@@ -102,11 +102,8 @@ public class ZallalinDemoScene : MonoBehaviour
 		Application.LoadLevel(gameScenName);
 	}
 
-	/// <summary>
-	/// The parameter shadows the gameScenName field, so this loads whatever name the caller passes.
-	/// </summary>
-	public void LoadLevel(string gameScenName){
-		Application.LoadLevel(gameScenName);
+	public void LoadLevel(string sceneName){
+		Application.LoadLevel(sceneName);
 	}
 
 	public void Reload(){

@@ -174,21 +174,21 @@ public class ZallalinSDK : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// Runs every frame; the promotional banner follows readiness of the locked special banner.
-		CheckPromotBannerState (specialPromotBannerOptionBanenr);
+		CheckPromotBannerState (specialPromotBannerOptionBanner);
 	}
 
-    GameObject specialPromotBannerOptionBanenr;
+    GameObject specialPromotBannerOptionBanner;
 
 	static void CheckPromotBannerState(GameObject specialitem)
 	{
-		bool promotBannerRedady = false;
+		bool promotBannerReady = false;
 		if (Instance ().isAdmobBannerOpen) {
 			if (HeyzapAdsManager.IsWantShowShowBanner ()) {
 				if (specialitem != null ) {
 					if(PromotSystemManagers.Instance().IsPromotBannerReady())
 					{
 						LockBanner(specialitem);
-						promotBannerRedady=true;
+						promotBannerReady=true;
 					}
 					else
 					{
@@ -198,7 +198,7 @@ public class ZallalinSDK : MonoBehaviour {
 			}
 		}
 
-		if (promotBannerRedady) {
+		if (promotBannerReady) {
 			// Reshow when position or size changed or the promo banner is not visible;
 			// CheckBannerOptions also updates the options by ref.
 			if(!CheckBannerOptions( HeyzapAdsManager.preBannerPosition,ref PromotSystemManagers.preBannerShowOptions) || !PromotSystemManagers.IsInShowingBanner()){
@@ -215,20 +215,20 @@ public class ZallalinSDK : MonoBehaviour {
 
 	}
 
-	static bool CheckBannerOptions(string bannnerPosition,ref PromotBannerShowOptions promotBannerOption)
+	static bool CheckBannerOptions(string bannerPosition,ref PromotBannerShowOptions promotBannerOption)
 	{
 		bool sameFlag = true;
 		// Anything but "top" maps to bottom; size is always forced to SMART_BANNER.
-		PromotBannerPosition promotBannnerPosition = bannnerPosition=="top"?PromotBannerPosition.top:PromotBannerPosition.bottom;
-		if (promotBannerOption.Position != promotBannnerPosition) {
+		PromotBannerPosition promotBannerPosition = bannerPosition=="top"?PromotBannerPosition.top:PromotBannerPosition.bottom;
+		if (promotBannerOption.Position != promotBannerPosition) {
 			
-			promotBannerOption.Position=promotBannnerPosition;
+			promotBannerOption.Position=promotBannerPosition;
 			sameFlag=false;
 		}
-		PromotBannerType promotBannnerType=PromotBannerType.SMART_BANNER;
-		if (promotBannerOption.Size != promotBannnerType) {
+		PromotBannerType promotBannerType=PromotBannerType.SMART_BANNER;
+		if (promotBannerOption.Size != promotBannerType) {
 			
-			promotBannerOption.Size=promotBannnerType;
+			promotBannerOption.Size=promotBannerType;
 			sameFlag=false;
 		}
 
@@ -440,24 +440,24 @@ public class ZallalinSDK : MonoBehaviour {
 
 	public void AddSpecialPromotBannerOptionComponent(ZallalinAdMobBanner target)
 	{
-		Debug.Log ("AddSpecialPromotBannerOption " + target.promotBannerOption + " --> Pre Special"+(specialPromotBannerOptionBanenr!=null?specialPromotBannerOptionBanenr.gameObject.name:" null") + " --> Time " + Time.time);
+		Debug.Log ("AddSpecialPromotBannerOption " + target.promotBannerOption + " --> Pre Special"+(specialPromotBannerOptionBanner!=null?specialPromotBannerOptionBanner.gameObject.name:" null") + " --> Time " + Time.time);
 		// Only banners with an option other than None register; a later one replaces the earlier
 		// one.
 		if (target.promotBannerOption != ZallalinAdMobBanner.PromotBannerOption.None) {
-			specialPromotBannerOptionBanenr =target.gameObject;
+			specialPromotBannerOptionBanner =target.gameObject;
 		}
 	}
 
 	public void RemoveSpecialPromotBannerOptionComponent(ZallalinAdMobBanner target)
 	{
-		Debug.Log ("RemoveSpecialPromotBannerOption " + target.promotBannerOption + " --> Pre Special"+(specialPromotBannerOptionBanenr!=null?specialPromotBannerOptionBanenr.gameObject.name:" null")+ " --> Time " + Time.time);
-		if (specialPromotBannerOptionBanenr != null ) {
+		Debug.Log ("RemoveSpecialPromotBannerOption " + target.promotBannerOption + " --> Pre Special"+(specialPromotBannerOptionBanner!=null?specialPromotBannerOptionBanner.gameObject.name:" null")+ " --> Time " + Time.time);
+		if (specialPromotBannerOptionBanner != null ) {
 			// Only the registered banner can clear itself, so removing another banner leaves it
 			// locked.
-			if(specialPromotBannerOptionBanenr == target.gameObject)
+			if(specialPromotBannerOptionBanner == target.gameObject)
 			{
-				UnLockBanner(specialPromotBannerOptionBanenr);
-				specialPromotBannerOptionBanenr=null;
+				UnLockBanner(specialPromotBannerOptionBanner);
+				specialPromotBannerOptionBanner=null;
 			}
 			       
 		}

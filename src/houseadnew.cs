@@ -56,17 +56,17 @@ public class houseadnew: ZallalinComponent
 		// showCount gives skips per step; e.g. {2,5}: two skips then a show, then five skips per
 		// show, the last step repeating.
 		if(showCount.Length>0){
-			int num0=PlayerPrefs.GetInt(bannerid+saveKey+"Timse",0);
-			int num1=PlayerPrefs.GetInt(bannerid+saveKey+"Index",0);
+			int skipCount=PlayerPrefs.GetInt(bannerid+saveKey+"Timse",0);
+			int stepIndex=PlayerPrefs.GetInt(bannerid+saveKey+"Index",0);
 			// No bounds check on the saved index; it must stay below showCount.Length.
-			if(num0>=showCount[num1]){
+			if(skipCount>=showCount[stepIndex]){
 				PlayerPrefs.SetInt(bannerid+saveKey+"Timse",0);
-				if(showCount.Length>num1+1){
-					PlayerPrefs.SetInt(bannerid+saveKey+"Index",num1+1);
+				if(showCount.Length>stepIndex+1){
+					PlayerPrefs.SetInt(bannerid+saveKey+"Index",stepIndex+1);
 				}
 			}else{
-				num0++;
-				PlayerPrefs.SetInt(bannerid+saveKey+"Timse",num0);
+				skipCount++;
+				PlayerPrefs.SetInt(bannerid+saveKey+"Timse",skipCount);
 				transform.localScale=Vector3.zero;
 				return;
 			}
