@@ -58,15 +58,9 @@ public class HeyzapAdsManager : MonoBehaviour
 
 	public bool CheckIsLockBanner ()
 	{
-		bool result = false;
 		// Clear Null.
 		ClearNullLockBannerItems ();
-		if (lockBannerItems.Count > 0)
-		{
-			result =  true;
-		}
-		
-		return result;
+		return lockBannerItems.Count > 0;
 	}
 	private void ClearNullLockBannerItems ()
 	{
@@ -166,7 +160,7 @@ public class HeyzapAdsManager : MonoBehaviour
 			Heyzap.HZIncentivizedAd.SetDisplayListener (RewardAdResultListener);
 			Heyzap.HZBannerAd.SetDisplayListener (BannerAdResultListener);
 			
-			if(showDebugLog == true)
+			if(showDebugLog)
 			{
 				Heyzap.HeyzapAds.ShowDebugLogs();
 				Heyzap.HeyzapAds.ShowThirdPartyDebugLogs();
@@ -210,12 +204,7 @@ public class HeyzapAdsManager : MonoBehaviour
 	///***********Banner Class Extentision*************///
 	private static bool CompareShowOptions (Heyzap.HZBannerShowOptions option1 , Heyzap.HZBannerShowOptions option2)
 	{
-		bool result = true;
-		if (!option1.Position.Equals (option2.Position)) 
-		{
-			result = false;
-		}
-		return result;
+		return option1.Position.Equals (option2.Position);
 	}
 	private static void CopyShowOptions (ref Heyzap.HZBannerShowOptions oldOption , Heyzap.HZBannerShowOptions value)
 	{
@@ -469,7 +458,7 @@ public class HeyzapAdsManager : MonoBehaviour
 	//Debug
 	public void Append (string str , bool clickFlag = true)
 	{
-		if (showDebugLog == true)
+		if (showDebugLog)
 		{
 			Debug.Log (typeof(HeyzapAdsManager).ToString () + "." + str);
 		}

@@ -65,7 +65,7 @@ public class HeyzapAdsTestDemo : ZallalinComponent
 		{
 			// Re-evaluated every frame, so the button appears only while a rewarded video is
 			// available.
-			rewardButton.gameObject.SetActive (HeyzapAdsManager.IsRewardAdReady ());
+			rewardButton.SetActive (HeyzapAdsManager.IsRewardAdReady ());
 		}
 	}
 	

@@ -106,7 +106,7 @@ public class ScrollableText : MonoBehaviour
 	public string TenToHex (byte target)
 	{
 		// Two hex digits per channel, e.g. 200 gives 'C' (12) then '8', so "C8".
-		int i = (int)target;
+		int i = target;
 		string keys = "0123456789ABCDEF";
 		string result = string.Empty + keys[i % 16];
 		
@@ -136,7 +136,7 @@ public class ScrollableText : MonoBehaviour
 					// Continuation lines get a four-space indent, which can push them past the
 					// width limit.
 					isContinue = true;
-					remaining = (remaining.Substring (widthCharLimit));
+					remaining = remaining.Substring (widthCharLimit);
 				}
 				if (remaining.Length > 0) 
 				{

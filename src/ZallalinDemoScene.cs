@@ -50,8 +50,7 @@ public class ZallalinDemoScene : MonoBehaviour
 		if (levelIndexInputField != null) {
 			// On a failed parse TryParse sets count to 0, so typing non-numeric text resets the
 			// counter.
-			if (int.TryParse (levelIndexInputField.text, out count)) {
-			}
+			int.TryParse (levelIndexInputField.text, out count);
 		}
 	}
 

@@ -57,14 +57,14 @@ public class ZallalinSDK : MonoBehaviour {
 		private set {
 			if (_canRestore != value) {
 				_canRestore = value;
-				PlayerPrefs.SetInt ("CanRestorePurchaseItem", _canRestore == true ? 1 : 0);
+				PlayerPrefs.SetInt ("CanRestorePurchaseItem", _canRestore ? 1 : 0);
 			}
 		}
 	}
 
 	public void InitCanRestoreFlag()
 	{
-		_canRestore = PlayerPrefs.GetInt ("CanRestorePurchaseItem", 0) == 1 ? true : false;
+		_canRestore = PlayerPrefs.GetInt ("CanRestorePurchaseItem", 0) == 1;
 	}
 
 	public void RestoreTransactions()
@@ -130,7 +130,7 @@ public class ZallalinSDK : MonoBehaviour {
 			Instantiate (Resources.Load ("Unibill"));
 		}
 
-		PromotSystem.PromotSystemManagers.Instance ();
+		PromotSystemManagers.Instance ();
 
 	}
 
@@ -336,9 +336,9 @@ public class ZallalinSDK : MonoBehaviour {
 	{
 		// Saved values win; the Inspector value is only the default when no key exists (0 = off,
 		// anything else = on).
-		isAdmobBannerOpen = PlayerPrefs.GetInt("IsZallalinSDKBannerOpen",isAdmobBannerOpen ? 1 : 0) == 0 ? false : true ;
-		isAdmobInterstitialOpen = PlayerPrefs.GetInt("IsZallalinSDKInterstitialOpen",isAdmobInterstitialOpen ? 1 : 0) == 0 ? false : true;
-		isHouseadOpen= PlayerPrefs.GetInt("IsZallalinSDKHouseAdOpen", isHouseadOpen ? 1 : 0) == 0 ? false : true;
+		isAdmobBannerOpen = PlayerPrefs.GetInt("IsZallalinSDKBannerOpen",isAdmobBannerOpen ? 1 : 0) != 0;
+		isAdmobInterstitialOpen = PlayerPrefs.GetInt("IsZallalinSDKInterstitialOpen",isAdmobInterstitialOpen ? 1 : 0) != 0;
+		isHouseadOpen= PlayerPrefs.GetInt("IsZallalinSDKHouseAdOpen", isHouseadOpen ? 1 : 0) != 0;
 	}
 
 
@@ -400,7 +400,7 @@ public class ZallalinSDK : MonoBehaviour {
 	public void ShowInterstitialAds(InterstitialAdsType adType)
 	{
 		InterstitialAdConflictObjects.HideAllConflictObjects ();
-		Debug.Log(string.Format("ShowInterstisialAdmob : {0} --> ad type :{1}, interstital Ad State: {2}, show house while no interstitial ads:{3}, enablePromot {4}, IsPromotReady {5}, --> Time : {6}",isAdmobInterstitialOpen,adType.ToString(),IsInterstitialAdReady(),showHouseAdWhileNoInterstitialAds,PromotSystem.PromotSystemManagers.Instance().enablePromot,IsPromotReady(),Time.time));
+		Debug.Log(string.Format("ShowInterstisialAdmob : {0} --> ad type :{1}, interstital Ad State: {2}, show house while no interstitial ads:{3}, enablePromot {4}, IsPromotReady {5}, --> Time : {6}",isAdmobInterstitialOpen,adType.ToString(),IsInterstitialAdReady(),showHouseAdWhileNoInterstitialAds,PromotSystemManagers.Instance().enablePromot,IsPromotReady(),Time.time));
 		if(isAdmobInterstitialOpen) {
 			
 			// Promotional ads take priority over both house and Heyzap interstitials when enabled
@@ -535,8 +535,7 @@ public class ZallalinSDK : MonoBehaviour {
 			else
 			{
 				GameObject zallalinSDK = new GameObject();
-				zallalinSDK.AddComponent<ZallalinSDK>();
-				instance = zallalinSDK.GetComponent<ZallalinSDK>();
+				instance = zallalinSDK.AddComponent<ZallalinSDK>();
 			}
 			instance.name = "ZallalinSDK";
 			return instance;

@@ -102,14 +102,14 @@ public class houseadnew: ZallalinComponent
 			ToggleFrame(false);
 			yield break;
 		}
-		bannerurl = arr[1].ToString();
-		www = new WWW(arr[2].ToString());
+		bannerurl = arr[1];
+		www = new WWW(arr[2]);
 		bannerimg = new Texture2D(300, 250, TextureFormat.RGB24, false);
 		yield return www;
 		if (String.IsNullOrEmpty(www.error))
 		{
 			www.LoadImageIntoTexture(bannerimg);
-			GetComponent<Image>().color = new Color(1, 1, 1, 1);
+			GetComponent<Image>().color = Color.white;
 
 			// The sprite rect assumes a 300x250 image.
 			Sprite adsprite = Sprite.Create(www.texture, new Rect(0,0,300,250), new Vector2(0.5f, 0.5f));
