@@ -81,16 +81,16 @@ public class ScrollableText : MonoBehaviour
 	public string GetAddShowMessage ()
 	{
 		// Starts with a newline, so the first appended message leaves a blank first line.
-		string temp = "\n";
+		string showMessage = "\n";
 		for (int i = 0; i < nowMessage.Count; i ++)
 		{
-			temp += nowMessage[i];
+			showMessage += nowMessage[i];
 			if (i != nowMessage.Count - 1)
 			{
-				temp += "\n";
+				showMessage += "\n";
 			}
 		}
-		return temp;
+		return showMessage;
 	}
 	
 	//******************* Add Color *****************

@@ -110,8 +110,8 @@ public class ZallalinSDK : MonoBehaviour {
 		// The callback is delivered only if the stored target still exists in the scene, so a
 		// destroyed target gets nothing.
 		ZallalinComponent[] componentSet = FindObjectsOfType<ZallalinComponent> ();
-		foreach (ZallalinComponent tc in componentSet) {
-			if(tc == rewardResultMessTarget)
+		foreach (ZallalinComponent component in componentSet) {
+			if(component == rewardResultMessTarget)
 			{
 				rewardResultMessTarget.OnRewardAdCompleted();
 			}
@@ -388,8 +388,8 @@ public class ZallalinSDK : MonoBehaviour {
 	{
 		// Scans only active objects, so inactive buttons are not refreshed.
 		ZallalinComponent[] componentSet = FindObjectsOfType<ZallalinComponent> ();
-		foreach (ZallalinComponent tc in componentSet) {
-			tc.FreashData();
+		foreach (ZallalinComponent component in componentSet) {
+			component.FreashData();
 		}
 	}
 	public void change_priority(int num)
@@ -554,13 +554,13 @@ public class ZallalinSDK : MonoBehaviour {
 
 
         int totalCount = 0;
-        int tempCount = 0;
+        int itemCount = 0;
         string result = string.Empty;
         for (int i = 0; i < items.Length; i++)
         {
-            tempCount = Unibiller.GetPurchaseCount(items[i]);
-            totalCount += tempCount;
-            result += "id : " + items[i].Id + ", Count : " + tempCount +" \n";
+            itemCount = Unibiller.GetPurchaseCount(items[i]);
+            totalCount += itemCount;
+            result += "id : " + items[i].Id + ", Count : " + itemCount +" \n";
         }
 
         result = "Total Purchase Count : " + totalCount + "\n" + result;
