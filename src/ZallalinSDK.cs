@@ -440,7 +440,7 @@ public class ZallalinSDK : MonoBehaviour {
 
 	public void AddSpecialPromotBannerOptionComponent(ZallalinAdMobBanner target)
 	{
-		Debug.Log ("AddSpecialPromotBannerOption " + target.promotBannerOption + " --> Pre Special"+(specialPromotBannerOptionBanner!=null?specialPromotBannerOptionBanner.gameObject.name:" null") + " --> Time " + Time.time);
+		Debug.Log ("AddSpecialPromotBannerOption " + target.promotBannerOption + " --> Pre Special"+(specialPromotBannerOptionBanner!=null?specialPromotBannerOptionBanner.name:" null") + " --> Time " + Time.time);
 		// Only banners with an option other than None register; a later one replaces the earlier
 		// one.
 		if (target.promotBannerOption != ZallalinAdMobBanner.PromotBannerOption.None) {
@@ -450,7 +450,7 @@ public class ZallalinSDK : MonoBehaviour {
 
 	public void RemoveSpecialPromotBannerOptionComponent(ZallalinAdMobBanner target)
 	{
-		Debug.Log ("RemoveSpecialPromotBannerOption " + target.promotBannerOption + " --> Pre Special"+(specialPromotBannerOptionBanner!=null?specialPromotBannerOptionBanner.gameObject.name:" null")+ " --> Time " + Time.time);
+		Debug.Log ("RemoveSpecialPromotBannerOption " + target.promotBannerOption + " --> Pre Special"+(specialPromotBannerOptionBanner!=null?specialPromotBannerOptionBanner.name:" null")+ " --> Time " + Time.time);
 		if (specialPromotBannerOptionBanner != null ) {
 			// Only the registered banner can clear itself, so removing another banner leaves it
 			// locked.
